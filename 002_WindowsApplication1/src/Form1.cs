@@ -122,10 +122,9 @@ namespace WindowsApplication1
 			{
 				FormFields oFields = null;
 				FormField oField = null;
-				// The COM class is looked up by ProgID at run time, so the matching easyPDF
-				// version must be registered on the machine or creation fails before any file is
-				// opened.
-				Type baseType = Type.GetTypeFromProgID("easyPDF.PDFDocument.5");
+				// The document object is created from the interop's own class, so no registered
+				// COM server is looked up before the file is opened.
+				Type baseType = typeof(PDFDocument);
 				oDoc = (PDFDocument)Activator.CreateInstance(baseType);
 
 				formFieldsText += "Form fields info:" + "\r\n";
