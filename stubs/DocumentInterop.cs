@@ -98,7 +98,7 @@ namespace BCL.easyPDF.Interop.EasyPDFDocument
 				{
 					Type = docFormFieldType.ComboBox,
 					CustomValueEnabled = oCombo.Flags.HasFlag(AcroChoiceFieldFlags.Edit),
-					CustomValue = (oCombo.SelectedOptions ?? new string[0])
+					CustomValue = oCombo.SelectedOptions
 						.FirstOrDefault(v => !oCombo.Options.Any(o => o.Name == v)) ?? ""
 				};
 				oOptions = oCombo.Options;
