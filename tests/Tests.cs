@@ -10,8 +10,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// The tests call the forms' own methods, as their buttons do once the dialogs are answered, and
-// read what the forms show. They need a display (xvfb-run).
+// The tests call the forms' own methods, or click EasyPDFTest's buttons and answer their
+// dialogs, and read what the forms show. They need a display (xvfb-run).
 static class Forms
 {
 	const BindingFlags Flags = BindingFlags.NonPublic | BindingFlags.Instance;
@@ -25,10 +25,35 @@ static class Forms
 		}
 	}
 
+	// Clicks a button of EasyPDFTest: types fileName into the open dialog, then keeps the save
+	// dialog's suggested name.
+	public static string Click(Form oForm, string method, string fileName)
+	{
+		Timer oTimer = new Timer { Interval = 300 };
+		oTimer.Tick += (s, e) =>
+		{
+			Form oDialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+			if (oDialog == null || oDialog.AcceptButton == null)
+				return;
+			if (oDialog.Text == "Select a File")
+				oDialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+			oDialog.AcceptButton.PerformClick();
+		};
+		oTimer.Start();
+		try
+		{
+			return Run(oForm, method, "label_Status", null, EventArgs.Empty);
+		}
+		finally
+		{
+			oTimer.Stop();
+		}
+	}
+
 	public static string Temp(string name, string content)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, name)));
 		File.WriteAllText(Path.Combine(dir, name), content);
 		return Path.Combine(dir, name);
 	}
@@ -68,19 +93,19 @@ public class EasyPDFTestTests
 	}
 
 	[Fact]
-	public void ConvertTurnsATextFileIntoPdf()
+	public void PrintToPdfWritesThePdfBesideAFileWithNoExtension()
 	{
-		string input = Forms.Temp("note.txt", "PlainTextLine");
-		string status = Forms.Run(new EasyPDFTest(), "Convert", "label_Status", input, input + ".pdf");
+		string input = Forms.Temp(Path.Combine("my.dir", "note"), "PlainTextLine");
+		string status = Forms.Click(new EasyPDFTest(), "Printer_Click", input);
 		Assert.EndsWith(" : Printing finished (0)", status);
 		Assert.Contains("PlainTextLine", PdfText(input + ".pdf"));
 	}
 
 	[Fact]
-	public void ConvertHtmlToPdfLaysOutThePage()
+	public void HtmlToPdfLaysOutThePageBesideIt()
 	{
-		string input = Forms.Temp("page.htm", "<html><body><p>FirstPara</p><table><tr><td><b>BoldCell</b></td></tr></table></body></html>");
-		string status = Forms.Run(new EasyPDFTest(), "ConvertHtmlToPdf", "label_Status", input, input + ".pdf");
+		string input = Forms.Temp(Path.Combine("my.dir", "page"), "<html><body><p>FirstPara</p><table><tr><td><b>BoldCell</b></td></tr></table></body></html>");
+		string status = Forms.Click(new EasyPDFTest(), "HtmlTopdfButton_Click", input);
 		Assert.EndsWith(" : Printing finished (0)", status);
 		string text = PdfText(input + ".pdf");
 		Assert.Contains("FirstPara", text);

@@ -133,9 +133,9 @@ namespace EasyPDFPrinterTest
 			string save_filename = filename;
 			// Replaces the last extension with ".pdf" for the suggested name, e.g.
 			// "C:\docs\report.docx" becomes "C:\docs\report.pdf". A name with no dot just gets
-			// ".pdf" added.
+			// ".pdf" added, even when a folder's name has one.
 			int index = filename.LastIndexOf('.');
-			if (index > 0)
+			if (index > 0 && index > filename.LastIndexOfAny(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }))
 			{
 				save_filename = save_filename.Substring(0, index);
 			}
@@ -235,7 +235,7 @@ namespace EasyPDFPrinterTest
             string filename = ofd.FileName;
             string save_filename = filename;
             int index = filename.LastIndexOf('.');
-            if (index > 0)
+            if (index > 0 && index > filename.LastIndexOfAny(new char[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }))
             {
                 save_filename = save_filename.Substring(0, index);
             }
