@@ -29,33 +29,28 @@ static class Forms
 	// dialog's suggested name.
 	public static string Click(Form oForm, string method, string fileName)
 	{
-		Timer oTimer = new Timer { Interval = 300 };
-		oTimer.Tick += (s, e) =>
+		using (Timer oTimer = new Timer { Interval = 300 })
 		{
-			Form oDialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-			if (oDialog == null || oDialog.AcceptButton == null)
-				return;
-			if (oDialog.Text == "Select a File")
-				oDialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
-			oDialog.AcceptButton.PerformClick();
-		};
-		oTimer.Start();
-		try
-		{
+			oTimer.Tick += (s, e) =>
+			{
+				Form oDialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+				if (oDialog == null)
+					return;
+				if (oDialog.Text == "Select a File")
+					oDialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+				oDialog.AcceptButton.PerformClick();
+			};
+			oTimer.Start();
 			return Run(oForm, method, "label_Status", null, EventArgs.Empty);
-		}
-		finally
-		{
-			oTimer.Stop();
 		}
 	}
 
 	public static string Temp(string name, string content)
 	{
-		string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, name)));
-		File.WriteAllText(Path.Combine(dir, name), content);
-		return Path.Combine(dir, name);
+		string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
+		Directory.CreateDirectory(Path.GetDirectoryName(path));
+		File.WriteAllText(path, content);
+		return path;
 	}
 }
 
