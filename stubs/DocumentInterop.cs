@@ -1,4 +1,4 @@
-// Stand-in for the PDF document interop library that 002_WindowsApplication1/src/Form1.cs
+// Stand-in for the PDF document interop library that WindowsApplication1/Form1.cs
 // imports, which cannot be had here. It reads the real form fields of a PDF through PdfPig and
 // holds only the members that Form1 calls. Any failure to read the file comes back as a
 // COMException, as it would from the COM server.

@@ -1,4 +1,4 @@
-// Stand-in for the printer interop library that 001_EasyPDFPrinterTest/src/EasyPDFTest.cs
+// Stand-in for the printer interop library that EasyPDFPrinterTest/EasyPDFTest.cs
 // imports, which cannot be had here. Instead of printing through a PDF printer driver, a print
 // job hands the file to LibreOffice (soffice, headless) to be converted to PDF and raises the
 // monitor's events as it goes; the pages of the result are counted with PdfPig. It holds only
