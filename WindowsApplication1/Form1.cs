@@ -122,10 +122,7 @@ namespace WindowsApplication1
 			{
 				FormFields oFields = null;
 				FormField oField = null;
-				// The document object is created from the interop's own class, so no registered
-				// COM server is looked up before the file is opened.
-				Type baseType = typeof(PDFDocument);
-				oDoc = (PDFDocument)Activator.CreateInstance(baseType);
+				oDoc = new PDFDocument();
 
 				formFieldsText += "Form fields info:" + "\r\n";
 
